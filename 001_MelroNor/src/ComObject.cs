@@ -156,7 +156,7 @@ namespace MelroNor
             if (!sPort.IsOpen)
             {
                 sPort.PortName = "Boş port yok";
-                Genel.ZenreTec.ShowErrorMessage(Genel.ZenreTec.TellaRel.MetinAl("HATA_BOSPORTYOK"), "Hata");
+                Genel.Messagebox.ShowErrorMessage(Genel.TellaRel.MetinAl("HATA_BOSPORTYOK"), "Hata");
             }
         }
 
@@ -168,7 +168,7 @@ namespace MelroNor
         {
             try
             {
-                defaultEncoding = Encoding.GetEncoding(Genel.ZenreTec.Encodings.IBM857);
+                defaultEncoding = Encoding.GetEncoding(Genel.Encodings.IBM857);
                 btimerEventHandler += new System.Timers.ElapsedEventHandler(btimertick);
                 vtimerEventHandler += new System.Timers.ElapsedEventHandler(vtimertick);
 
@@ -628,19 +628,19 @@ namespace MelroNor
             switch (HataVerenKod)
             {
                 case HataKodlari.BZamanAsimi:
-                    return Genel.ZenreTec.TellaRel.MetinAl("HATA_BASLANGICVERISIGELMEDI");
+                    return Genel.TellaRel.MetinAl("HATA_BASLANGICVERISIGELMEDI");
                 case HataKodlari.VZamanAsimi:
-                    return Genel.ZenreTec.TellaRel.MetinAl("HATA_VERIZAMANASIMI");
+                    return Genel.TellaRel.MetinAl("HATA_VERIZAMANASIMI");
                 // This label is the bitwise OR of TXFull and BZamanAsimi, 256 | 15 = 271, not
                 // TXFull alone; a plain TXFull code of 256 falls to the default message.
                 case HataKodlari.TXFull | HataKodlari.BZamanAsimi:
-                    return Genel.ZenreTec.TellaRel.MetinAl("HATA_HABERLESMEHATASI") + "(" + ComHata.ToString() + ")";
+                    return Genel.TellaRel.MetinAl("HATA_HABERLESMEHATASI") + "(" + ComHata.ToString() + ")";
                 case HataKodlari.TamponDolu:
-                    return Genel.ZenreTec.TellaRel.MetinAl("HATA_TAMPONDOLDU");
+                    return Genel.TellaRel.MetinAl("HATA_TAMPONDOLDU");
                 case HataKodlari.KullaniciIptalEtti:
-                    return Genel.ZenreTec.TellaRel.MetinAl("Sabit_ISLEMIPTAL");
+                    return Genel.TellaRel.MetinAl("Sabit_ISLEMIPTAL");
                 default:
-                    return Genel.ZenreTec.TellaRel.MetinAl("HATA_BILINMEYENHATA");
+                    return Genel.TellaRel.MetinAl("HATA_BILINMEYENHATA");
             }
         }
         #endregion

@@ -12,10 +12,8 @@ using System.Reflection;
 using System.Runtime.Remoting;
 using System.Drawing;
 
-namespace SeldeRio
+namespace Genel
 {
-    public static class Genel
-    {
         #region Enums
 
         /// <summary>
@@ -24,7 +22,7 @@ namespace SeldeRio
         /// </summary>
         internal enum SeriHiz { S9600 = 0, S19200, S38400, S57600, S115200 }
         public enum YaziciTipleri { DatecsEp50, EpsonLx300 }
-        public enum TeraziTipleri { Teb, Meb, Ege, SutIndikatoru, NT }
+        public enum TeraziTipleri { Teb, Meb, Ege, SutIndikatoru, NT, NTTaseron }
 
         #endregion Enums
 
@@ -179,5 +177,4 @@ namespace SeldeRio
                 return message;
             }
         }
-    }
 }

@@ -24,7 +24,6 @@ using System.ServiceModel;
 using SeldeRio.Properties;
 using Genel;
 using System.Text;
-using System.Data.SqlServerCe;
 
 namespace SeldeRio
 {

@@ -36,7 +36,7 @@ namespace SeldeRio.UserControls
             catch (Exception exception)
             {
 
-                Genel.Messagebox.ShowErrorMessage(exception.Message, Resources.label_Hata);
+                Genel.Messagebox.ShowErrorMessage(exception.Message, Properties.Resources.label_Hata);
             }
 
         }
@@ -44,10 +44,10 @@ namespace SeldeRio.UserControls
 
         public void ChangeUIText()
         {
-            hAgirlik.Header = Resources.label_Agirlik;
-            hFisno.Header = Resources.label_FisNo;
-            hTutar.Header = Resources.label_Tutar;
-            hZaman.Header = Resources.label_Zaman;
+            hAgirlik.Header = Properties.Resources.label_Agirlik;
+            hFisno.Header = Properties.Resources.label_FisNo;
+            hTutar.Header = Properties.Resources.label_Tutar;
+            hZaman.Header = Properties.Resources.label_Zaman;
         }
 
         

@@ -5,7 +5,6 @@ using System.Windows.Media.Animation;
 using Genel;
 using SeldeRio.Classes.UIObjects;
 using SeldeRio.Communication.Protocol;
-using SeldeRio.Communication.SerialPort;
 using SeldeRio.Data.DataAccessLayer;
 using SeldeRio.Data.DataProvider;
 using SeldeRio.Interfaces;
@@ -32,14 +31,14 @@ namespace SeldeRio.UserControls
             catch (Exception exception)
             {
                 
-                Genel.Messagebox.ShowErrorMessage(exception.Message, Resources.label_Hata);
+                Genel.Messagebox.ShowErrorMessage(exception.Message, Properties.Resources.label_Hata);
             }
         }
 
         public void ChangeUIText()
         {
-            hMustahsil.Header = Resources.label_Uretici;
-            hNo.Header = Resources.label_No;
+            hMustahsil.Header = Properties.Resources.label_Uretici;
+            hNo.Header = Properties.Resources.label_No;
         }
 
         private void mnuTeraziyeYukle_Click(object sender, RoutedEventArgs e)
@@ -54,7 +53,7 @@ namespace SeldeRio.UserControls
             }
             catch (Exception exception)
             {
-                Genel.Messagebox.ShowErrorMessage(exception.Message, Resources.label_Hata);
+                Genel.Messagebox.ShowErrorMessage(exception.Message, Properties.Resources.label_Hata);
             }
         }
 

@@ -12,14 +12,10 @@ using SeldeRio.Data.DataAccessLayer;
 using SeldeRio.Data;
 using SeldeRio.Classes.UIObjects;
 using SeldeRio.Communication.Protocol;
-using SeldeRio.Communication.Base;
 using Genel;
 using System.Windows.Forms;
 using SeldeRio.Communication;
-using SeldeRio.Data.AppDataAccess;
 using System.Windows.Threading;
-using SeldeRio.Data.AppData;
-using Genel.LocalizedTextBox;
 namespace SeldeRio.Windows
 {
     /// <summary>

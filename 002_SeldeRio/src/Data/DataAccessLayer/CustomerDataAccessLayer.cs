@@ -54,9 +54,10 @@ namespace SeldeRio.Data.DataAccessLayer
                 OleDbCommand command = new OleDbCommand("SELECT @@IDENTITY", connection);
                 o.Id = (int)command.ExecuteScalar();
 
-                // Copies the generated key back into the row so later FindByID calls for this
-                // object match it.
+                // Copies the generated key back into the row, as its stored value, so later
+                // FindByID calls and the next Fill match it.
                 row.ID = o.Id;
+                row.AcceptChanges();
             }
             else
             {

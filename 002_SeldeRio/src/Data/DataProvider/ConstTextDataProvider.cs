@@ -5,6 +5,7 @@ using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Windows;
 using SeldeRio.Data.DataAccessLayer;
+using SeldeRio.Classes;
 using SeldeRio.Classes.UIObjects;
 
 namespace SeldeRio.Data.DataProvider
@@ -26,6 +27,22 @@ namespace SeldeRio.Data.DataProvider
             CollectionViewSource temp = new CollectionViewSource { Source = oc };
 
             return temp.View;
+        }
+
+        /// <summary>
+        /// The list the program keeps in GlobalObjects.ConstTexts: each committed edit is written
+        /// back through the handlers below.
+        /// </summary>
+        public ObservableCollectionEx<ConstTextUIObject> GetData()
+        {
+            pDAL = new ConstTextDataAccessLayer();
+            var oc = new ObservableCollectionEx<ConstTextUIObject>(pDAL.GetData());
+            foreach (ConstTextUIObject item in oc)
+            {
+                item.ItemEndEdit += new ConstTextUIObject.ItemEndEditEventHandler(ItemEndEdit);
+            }
+            oc.CollectionChanged += oc_CollectionChanged;
+            return oc;
         }
 
         private void ItemEndEdit(IEditableObject sender)

@@ -21,6 +21,22 @@ namespace SeldeRio.Data.DataProvider
             cview.Source = new ObservableCollection<SeldeRio.Classes.UIObjects.CustomerUIObject>(cDAL.GetData());
             return cview.View;
         }
+
+        /// <summary>
+        /// The list the program keeps in GlobalObjects.Customers: edits and additions are written
+        /// back through the handlers below.
+        /// </summary>
+        public Classes.ObservableCollectionEx<Classes.UIObjects.CustomerUIObject> GetData()
+        {
+            cDAL = new DataAccessLayer.CustomerDataAccessLayer();
+            var oc = new Classes.ObservableCollectionEx<Classes.UIObjects.CustomerUIObject>(cDAL.GetData());
+            foreach (Classes.UIObjects.CustomerUIObject item in oc)
+            {
+                item.ItemEndEdit += new Classes.UIObjects.CustomerUIObject.ItemEndEditEventHandler(ItemEndEdit);
+            }
+            oc.CollectionChanged += oc_CollectionChanged;
+            return oc;
+        }
         /// <summary>
         /// Keeps the database in step with the list: added items are inserted and subscribed for
         /// later edits, removed items are deleted.
