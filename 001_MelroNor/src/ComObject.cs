@@ -421,7 +421,9 @@ namespace MelroNor
             this.ExitLoop = false;
             this.IlkVeriGeldi = false;
             this.hataKodu = 0;
-            vZamanAsimiIptal = false;
+            // Held until ResetTimer restarts the timers, so a data time-out tick left over from
+            // the last wait cannot end this one.
+            vZamanAsimiIptal = true;
             bZamanAsimiIptal = false;
             // Resets the length to zero; the length overload of SendData sets it again after this
             // call.
