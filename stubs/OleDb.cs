@@ -50,8 +50,7 @@ namespace System.Data.OleDb
         public override void Open()
         {
             if (sqlite != null) throw new InvalidOperationException("The connection is already open.");
-            if (!IO.File.Exists(DataSource)) throw new OleDbException("Could not find file '" + DataSource + "'.");
-            SqliteConnection connection = new SqliteConnection("Data Source=" + DataSource);
+            SqliteConnection connection = new SqliteConnection("Data Source=" + DataSource + ";FailIfMissing=True");
             connection.Open();
             sqlite = connection;
         }
@@ -93,11 +92,6 @@ namespace System.Data.OleDb
         public override void ChangeDatabase(string databaseName) { throw new NotSupportedException(); }
         protected override DbTransaction BeginDbTransaction(IsolationLevel isolationLevel) { throw new NotSupportedException(); }
         protected override DbCommand CreateDbCommand() { return new OleDbCommand("", this); }
-    }
-
-    internal sealed class OleDbException : DbException
-    {
-        internal OleDbException(string message) : base(message) { }
     }
 
     internal sealed class OleDbCommand : DbCommand
