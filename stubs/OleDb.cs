@@ -74,13 +74,11 @@ namespace System.Data.OleDb
         }
 
         /// <summary>
-        /// The SQLite command is disposed when this connection closes, after any reader on it.
+        /// A command whose reader may still be open is disposed when this connection closes.
         /// </summary>
-        internal SqliteCommand NewSqliteCommand()
+        internal void KeepUntilClose(SqliteCommand command)
         {
-            SqliteCommand command = Sqlite.CreateCommand();
             commands.Add(command);
-            return command;
         }
 
         protected override void Dispose(bool disposing)
@@ -121,7 +119,7 @@ namespace System.Data.OleDb
 
         private SqliteCommand ToSqlite()
         {
-            SqliteCommand command = Connection.NewSqliteCommand();
+            SqliteCommand command = Connection.Sqlite.CreateCommand();
             command.CommandText = Regex.Replace(CommandText.Replace("@@IDENTITY", "last_insert_rowid()"), @"@\w+", "?");
             foreach (OleDbParameter p in parameters)
             {
@@ -134,18 +132,23 @@ namespace System.Data.OleDb
 
         public override int ExecuteNonQuery()
         {
-            return ToSqlite().ExecuteNonQuery();
+            using (SqliteCommand command = ToSqlite()) return command.ExecuteNonQuery();
         }
 
         public override object ExecuteScalar()
         {
-            object value = ToSqlite().ExecuteScalar();
-            return value is long ? (object)checked((int)(long)value) : value;
+            using (SqliteCommand command = ToSqlite())
+            {
+                object value = command.ExecuteScalar();
+                return value is long ? (object)checked((int)(long)value) : value;
+            }
         }
 
         protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior)
         {
-            return ToSqlite().ExecuteReader(behavior);
+            SqliteCommand command = ToSqlite();
+            Connection.KeepUntilClose(command);
+            return command.ExecuteReader(behavior);
         }
 
         public override void Cancel() { }
