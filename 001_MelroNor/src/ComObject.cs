@@ -75,6 +75,9 @@ namespace MelroNor
         // Okunan Verinin Eklenecegi Temp Alan
         private StringBuilder stempdata = new StringBuilder();
 
+        // sdata ve stempdata hem seri port iş parçacığında hem bekleyen iş parçacığında kullanılır.
+        private readonly object tamponKilidi = new object();
+
         // Beklenen Baslangıc Verisi
         private string beklenenveri = string.Empty;
 
@@ -137,6 +140,7 @@ namespace MelroNor
                     sPort.Open();
                     sPort.ReadExisting(); //port acilir acılmaz bir kez okunur ne olursa olsun abandoned gelebiliyor. Direk okun gitsin 
                     sPort.DataReceived += SerialDataReceived;
+                    sPort.ErrorReceived += new System.IO.Ports.SerialErrorReceivedEventHandler(onErrorReceived);
                 }
                 catch (UnauthorizedAccessException)
                 {
@@ -213,6 +217,8 @@ namespace MelroNor
                     sPort.Close();
 
                 }
+                btmr.Dispose();
+                vtmr.Dispose();
             }
         }
         ~ComObject()
@@ -245,23 +251,29 @@ namespace MelroNor
                     // Set after ResetTimer, because ResetTimer clears this flag; once any data
                     // comes, the start time-out can no longer fire.
                     bZamanAsimiIptal = true;
-                    string xdata = sPort.ReadExisting();
-                    byte[] mydata = DefaultEncoding.GetBytes(xdata);
-                    try
+                    string xdata;
+                    // Read and appended under the lock, so a reset or a read of the buffers on the
+                    // waiting thread comes wholly before or after this chunk.
+                    lock (tamponKilidi)
                     {
-                        sdata.Write(mydata, 0, mydata.Length); ;
+                        xdata = sPort.ReadExisting();
+                        byte[] mydata = DefaultEncoding.GetBytes(xdata);
+                        try
+                        {
+                            sdata.Write(mydata, 0, mydata.Length); ;
+                        }
+                        catch (Exception Exc)
+                        {
+                            throw new System.Exception(Exc.Message, Exc);
+                        }
+                        // Trims to the newest MAKSIMUMUZUNLUK characters before appending, so the
+                        // buffer can briefly hold that plus one chunk.
+                        if (stempdata.Length > MAKSIMUMUZUNLUK)
+                        {
+                            stempdata.Remove(0, stempdata.Length - MAKSIMUMUZUNLUK); ;
+                        }
+                        stempdata.Append(xdata);
                     }
-                    catch (Exception Exc)
-                    {
-                        throw new System.Exception(Exc.Message, Exc);
-                    }
-                    // Trims to the newest MAKSIMUMUZUNLUK characters before appending, so the
-                    // buffer can briefly hold that plus one chunk.
-                    if (stempdata.Length > MAKSIMUMUZUNLUK)
-                    {
-                        stempdata.Remove(0, stempdata.Length - MAKSIMUMUZUNLUK); ;
-                    }
-                    stempdata.Append(xdata);
 
                     if (DataReceived != null)
                     {
@@ -288,7 +300,16 @@ namespace MelroNor
 
         private void ChkRaise_PoolDataReceivedEvent()
         {
-            string strtempdata = stempdata.ToString();
+            // With no expected text, only the time-outs or BeklemeIptal can end a wait.
+            if (string.IsNullOrEmpty(beklenenveri))
+            {
+                return;
+            }
+            string strtempdata;
+            lock (tamponKilidi)
+            {
+                strtempdata = stempdata.ToString();
+            }
             // With a length set, the reply counts only when that many characters follow the start
             // of the match. Example: "AB" found at index 3 with veriUzunlugu 5 needs at least 8
             // characters in the buffer.
@@ -351,24 +372,30 @@ namespace MelroNor
             {
                 // Reading rewinds the stream, returns everything received so far and then empties
                 // it, so each value is returned only once.
-                sdata.Position = 0;
-                byte[] buffer = new byte[sdata.Length];
-                sdata.Read(buffer, 0, (int)sdata.Length);
-                string tempSData = DefaultEncoding.GetString(buffer);
+                lock (tamponKilidi)
+                {
+                    sdata.Position = 0;
+                    byte[] buffer = new byte[sdata.Length];
+                    sdata.Read(buffer, 0, (int)sdata.Length);
+                    string tempSData = DefaultEncoding.GetString(buffer);
 
-                //Okunan sdata degeri sıfırlanır
-                this.sData = string.Empty;
+                    //Okunan sdata degeri sıfırlanır
+                    this.sData = string.Empty;
 
-                return tempSData;
+                    return tempSData;
+                }
             }
             set
             {
-                sdata.Close();
-                sdata.Dispose();
-                sdata = new MemoryStream();
-                // Writes value.Length bytes, which equals the encoded byte count only when each
-                // character encodes to one byte, as with the single-byte default code page.
-                sdata.Write(DefaultEncoding.GetBytes(value), 0, value.Length);
+                lock (tamponKilidi)
+                {
+                    sdata.Close();
+                    sdata.Dispose();
+                    sdata = new MemoryStream();
+                    // Writes value.Length bytes, which equals the encoded byte count only when each
+                    // character encodes to one byte, as with the single-byte default code page.
+                    sdata.Write(DefaultEncoding.GetBytes(value), 0, value.Length);
+                }
             }
         }
 
@@ -416,8 +443,11 @@ namespace MelroNor
             {
                 sPort.ReadByte();
             }
-            sdata = new MemoryStream();
-            stempdata = new StringBuilder();
+            lock (tamponKilidi)
+            {
+                sdata = new MemoryStream();
+                stempdata = new StringBuilder();
+            }
             this.ExitLoop = false;
             this.IlkVeriGeldi = false;
             this.hataKodu = 0;
@@ -633,9 +663,7 @@ namespace MelroNor
                     return Genel.TellaRel.MetinAl("HATA_BASLANGICVERISIGELMEDI");
                 case HataKodlari.VZamanAsimi:
                     return Genel.TellaRel.MetinAl("HATA_VERIZAMANASIMI");
-                // This label is the bitwise OR of TXFull and BZamanAsimi, 256 | 15 = 271, not
-                // TXFull alone; a plain TXFull code of 256 falls to the default message.
-                case HataKodlari.TXFull | HataKodlari.BZamanAsimi:
+                case HataKodlari.TXFull:
                     return Genel.TellaRel.MetinAl("HATA_HABERLESMEHATASI") + "(" + ComHata.ToString() + ")";
                 case HataKodlari.TamponDolu:
                     return Genel.TellaRel.MetinAl("HATA_TAMPONDOLDU");

@@ -188,6 +188,42 @@ namespace SeldeRio.Tests
                 com.VeriBekle(0, 0, "OK");
                 Assert.Equal((int)ComObject.HataKodlari.KullaniciIptalEtti, com.HataKodu);
             }
+            // With no expected text only a time-out ends the wait.
+            foreach (string nothing in new[] { "", null })
+            {
+                using (ComObject com = Device(s => { }))
+                {
+                    com.VeriBekle(2, 2, nothing);
+                    Assert.Equal((int)ComObject.HataKodlari.BZamanAsimi, com.HataKodu);
+                }
+            }
+        }
+
+        [Fact]
+        public void TimersStopWithTheObject()
+        {
+            ComObject com = Device(s => { });
+            Task.Run(() => { Thread.Sleep(100); com.BeklemeIptal(); });
+            com.VeriBekle(3, 3, "OK");
+            com.Dispose();
+            Thread.Sleep(500);
+            Assert.Equal((int)ComObject.HataKodlari.KullaniciIptalEtti, com.HataKodu);
+        }
+
+        [Fact]
+        public void DataArrivingWhileTheBufferIsReadIsKept()
+        {
+            string chunk = "0123456789";
+            using (ComObject com = Device(s => { for (int i = 0; i < 300; i++) Send(s, chunk, 1); }))
+            {
+                StringBuilder read = new StringBuilder();
+                DateTime end = DateTime.Now.AddSeconds(5);
+                while (read.Length < 300 * chunk.Length && DateTime.Now < end)
+                {
+                    read.Append(com.sData);
+                }
+                Assert.Equal(string.Concat(Enumerable.Repeat(chunk, 300)), read.ToString());
+            }
         }
 
         [Fact]
