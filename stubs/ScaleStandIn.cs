@@ -131,8 +131,7 @@ namespace SeldeRio.StandIns
         }
 
         /// <summary>
-        /// A product, or on a milk indicator a producer, whose 26-character reply has its checksum
-        /// over the first 25 bytes at byte 26, where RipCustomerData looks for it.
+        /// A product, or on a milk indicator a producer, checksummed like every other reply.
         /// </summary>
         private byte[] Record(int number)
         {
@@ -140,8 +139,7 @@ namespace SeldeRio.StandIns
             {
                 string name;
                 if (!Producers.TryGetValue(number, out name)) name = "";
-                byte[] data = Ibm857.GetBytes("UP.VERI.ICR=" + number.ToString("0000") + Fit(name, 10));
-                return data.Concat(new[] { Sum(data.Take(25)), (byte)0x0D, (byte)0x0A }).ToArray();
+                return Checksummed("UP.VERI.ICR=" + number.ToString("0000") + Fit(name, 10));
             }
             Product p;
             if (!Products.TryGetValue(number, out p)) return null;

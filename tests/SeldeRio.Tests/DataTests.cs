@@ -99,6 +99,7 @@ namespace SeldeRio.Tests
             earlier.UpdateData(new SettingUIObject(new SettingDataObject { Menu = "1.1", Deger = "111111" }));
 
             SettingDataAccessLayer dal = new SettingDataAccessLayer();
+            SettingUIObject stored = dal.GetData().Single();
             dal.DeleteTable();
             SettingUIObject first = new SettingUIObject(new SettingDataObject { Menu = "1.1", Deger = "000001" });
             SettingUIObject second = new SettingUIObject(new SettingDataObject { Menu = "12.8", Deger = "000002" });
@@ -107,6 +108,10 @@ namespace SeldeRio.Tests
             Assert.NotEqual(first.Id, second.Id);
 
             Assert.Equal(new[] { "1.1=000001", "12.8=000002" }, new SettingDataAccessLayer().GetData().Select(s => s.Menu + "=" + s.Deger));
+
+            // The deleted row is gone from the layer's own table too, so saving it again stores it anew.
+            dal.UpdateData(stored);
+            Assert.Contains("1.1=111111", new SettingDataAccessLayer().GetData().Select(s => s.Menu + "=" + s.Deger));
         }
 
         [Fact]

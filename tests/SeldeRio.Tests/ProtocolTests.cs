@@ -77,6 +77,14 @@ namespace SeldeRio.Tests
         public void ProducerFixedLineAndSettingFrames()
         {
             Assert.Equal("UP.0002.ADI=Ali       ", Text(Protocol.GetCustomerUpdateData(2, "Ali")));
+            // The producer reply's checksum follows the name and covers every byte before it.
+            byte[] reply = Genel.CheckSum.GetDataWithCheckSum(Ibm857.GetBytes("UP.VERI.ICR=0004Veli      "));
+            int no;
+            string isim;
+            Assert.True(Protocol.RipCustomerData(Ibm857.GetString(reply), out no, out isim));
+            Assert.Equal("5 Veli      ", no + " " + isim);
+            reply[25]++;
+            Assert.False(Protocol.RipCustomerData(Ibm857.GetString(reply), out no, out isim));
 
             string line = "HOŞ GELDİNİZ".PadRight(32);
             byte[] frame = Protocol.GetParameterUpdateData("SN03", "ICR", line);

@@ -160,8 +160,11 @@ namespace SeldeRio.UserControls
 
                         tryAgain = false;
                     }
-                    // This check runs even when parsing failed. In that case number is whatever
-                    // RipCustomerData left in it, and the read normally stops here.
+                    else
+                    {
+                        // A reply that does not parse is asked for again.
+                        continue;
+                    }
                     if (ui.Numara != number)
                     {
 
@@ -175,8 +178,7 @@ namespace SeldeRio.UserControls
                     ui.EndEdit();
                 }
 
-                // Reached only when both attempts passed the number check but neither reply
-                // parsed.
+                // Reached when neither reply parsed.
                 if (tryAgain && tryCount == 2)
                 {
                     throw new Exception("Ürün müstahsil almada hata");

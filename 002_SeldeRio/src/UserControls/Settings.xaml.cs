@@ -28,6 +28,7 @@ namespace SeldeRio.UserControls
             try
             {
                 string[] ports = SerialPort.GetPortNames();
+                cmbSeriPort.Items.Clear();
                 foreach (var item in ports)
                     cmbSeriPort.Items.Add(item);
 
@@ -41,6 +42,7 @@ namespace SeldeRio.UserControls
                 // with Languages.English.ToString(), so the two must match.
                 string[] languages = Enum.GetNames(typeof(Program.Languages));
 
+                cmbDil.Items.Clear();
                 foreach (var item in languages)
                 {
                     cmbDil.Items.Add(item);

@@ -10,6 +10,11 @@ namespace SeldeRio.Windows
             {
                 components.Dispose();
             }
+            if (disposing)
+            {
+                f.Dispose();
+                fb.Dispose();
+            }
             base.Dispose(disposing);
         }
 

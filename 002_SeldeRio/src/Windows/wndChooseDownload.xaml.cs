@@ -185,7 +185,7 @@ namespace SeldeRio.Windows
                     prgShow.IsIndeterminate = true;
                     
                     // The alibi routine does not open the port itself, so it is opened here and
-                    // closed after EndInvoke. If an exception is thrown, the port stays open.
+                    // closed in the finally block below, also when an exception is thrown.
                     Program.SerialInterface.Open();
                     worker = new AsyncDelegate(AlibiOku_EP50);
                     result = worker.BeginInvoke(null, null);
@@ -194,7 +194,6 @@ namespace SeldeRio.Windows
                         System.Windows.Forms.Application.DoEvents();
                     }
                     worker.EndInvoke(result);
-                    Program.SerialInterface.Close();
                     
                     prgShow.IsIndeterminate = false;
                 }
@@ -207,6 +206,7 @@ namespace SeldeRio.Windows
             }
             finally
             {
+                Program.SerialInterface.Close();
                 btnKaydet.IsEnabled = true;
                 busy = false;
                 Mouse.OverrideCursor = null;
@@ -264,21 +264,22 @@ namespace SeldeRio.Windows
                         {
                             KayitSorgulaniyor = false;
                         }
-                        // This lookup runs even when the parse fails. In that case plu holds
-                        // whatever RipProductData left in it, and the lookup can throw before a
-                        // retry happens.
+                        else
+                        {
+                            // A reply that does not parse is asked for again.
+                            continue;
+                        }
                         var urunler = GlobalObjects.Products.Where(u => u.Numara == plu);
                         if (urunler.Count() == 1)
                         {
                             var u = urunler.First();
                             u.Numara = plu;
                             
-                            // The scale sends tare with a '.' separator. double.Parse uses the
-                            // current culture, so the dot is replaced with the tr-TR separator.
-                            // This works only when the current culture is also Turkish.
+                            // The scale sends tare with a '.' separator. It is replaced with the
+                            // tr-TR separator and read as tr-TR, whatever the current culture.
                             dara = dara.Replace('.', System.Globalization.CultureInfo.GetCultureInfo("tr-TR").NumberFormat.NumberDecimalSeparator[0]);
                             
-                            u.Dara = double.Parse(dara);
+                            u.Dara = double.Parse(dara, System.Globalization.CultureInfo.GetCultureInfo("tr-TR"));
                             // Price arrives in hundredths. For example, a reply of "1250" is
                             // stored as 12.5.
                             u.Fiyat = double.Parse(fiyat) / 100;
@@ -369,6 +370,11 @@ namespace SeldeRio.Windows
                             if (Protocol.RipCustomerData(data, out no, out isim))
                             {
                                 KayitSorgulaniyor = false;
+                            }
+                            else
+                            {
+                                // A reply that does not parse is asked for again.
+                                continue;
                             }
                         }
                         catch (Exception exc)
@@ -601,7 +607,8 @@ namespace SeldeRio.Windows
         void AlibiOku_EP50()
         {
             // This routine does not use userCanceled, so Cancel has no effect during the alibi
-            // download.
+            // download. It sets busy again, since an earlier routine's finally has cleared it.
+            busy = true;
             ChangeMessage("ilk alibi bölgesi okunuyor.");
             Program.SerialInterface.ClearReceivedData();
             Program.SerialInterface.SendData("ALIBI F-->01AFFB-03CAA7\r\n", 10, 20, "ALIBISON\r\n");
@@ -626,6 +633,7 @@ namespace SeldeRio.Windows
             byte[] reader = new byte[78];
             if (!IsValidAlibiFile(br))
             {
+                br.Close();
                 throw new Exception("Alibi dosyası hatalı");
             }
 
@@ -674,6 +682,7 @@ namespace SeldeRio.Windows
             }
             catch (Exception exc)
             {
+                br.Close();
                 throw new Exception("Alibi formatı hatalı" + Environment.NewLine + exc.Message);
             }
 
@@ -698,6 +707,7 @@ namespace SeldeRio.Windows
 
             if (!IsValidAlibiFile(br))
             {
+                br.Close();
                 throw new Exception("Alibi dosyası hatalı");
             }
 
@@ -741,6 +751,7 @@ namespace SeldeRio.Windows
             }
             catch (Exception exc)
             {
+                br.Close();
                 throw new Exception("Alibi formatı hatalı" + Environment.NewLine + exc.Message);
             }
 

@@ -74,11 +74,18 @@ namespace SeldeRio.Windows
                 // CreateNew throws if the file appears after the check above. The catch reports
                 // that failure.
                 fs = new FileStream(txtVeritabani.Text + "\\Terazi.mdb", FileMode.CreateNew);
-                bw = new BinaryWriter(fs);
-                bw.Write(bytes);
-                bw.Flush();
-                // The writer is flushed first, and disposing the stream closes the file.
-                fs.Dispose();
+                try
+                {
+                    bw = new BinaryWriter(fs);
+                    bw.Write(bytes);
+                    bw.Flush();
+                }
+                finally
+                {
+                    // The writer is flushed first, and disposing the stream closes the file, also
+                    // when the write fails.
+                    fs.Dispose();
+                }
 
                 ScaleUIObject newScale = new ScaleUIObject();
                 newScale.DataFilePath = txtVeritabani.Text + "\\Terazi.mdb";

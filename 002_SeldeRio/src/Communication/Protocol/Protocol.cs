@@ -115,11 +115,11 @@ namespace SeldeRio.Communication.Protocol
         {
             isim = "";
             no = 0;
-            // Frame layout: 25 checksummed bytes, then the checksum at byte 26, with name
-            // characters 16 to 25.
+            // Frame layout: 26 checksummed bytes, with name characters 16 to 25, then the
+            // checksum at byte 26.
             byte[] tRes = Program.SerialEncoding.GetBytes(sdata);
-            byte[] cRes = new byte[25];
-            Array.Copy(tRes, 0, cRes, 0, 25);
+            byte[] cRes = new byte[26];
+            Array.Copy(tRes, 0, cRes, 0, 26);
             byte checksum = Genel.CheckSum.GetCheckSum(cRes);
             if (checksum != tRes[26])
             {

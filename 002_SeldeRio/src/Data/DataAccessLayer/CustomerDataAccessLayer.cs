@@ -48,11 +48,12 @@ namespace SeldeRio.Data.DataAccessLayer
                     connection.Open();
                 }
                 // The connection is left open after Update so SELECT @@IDENTITY runs on the same
-                // session and returns the ID of this insert.
+                // session and returns the ID of this insert; it is closed after that.
                 customersAdapter.Update(dataset);
 
                 OleDbCommand command = new OleDbCommand("SELECT @@IDENTITY", connection);
                 o.Id = (int)command.ExecuteScalar();
+                connection.Close();
 
                 // Copies the generated key back into the row, as its stored value, so later
                 // FindByID calls and the next Fill match it.

@@ -19,8 +19,7 @@ namespace SeldeRio.Data.DataAccessLayer
     public class ScalesDataAccessLayer
     {
         /// <summary>
-        /// Static, so every instance shares it. UpdateData uses it to pick the next Id, which means
-        /// GetData must run before any scale is added.
+        /// Static, so every instance shares it.
         /// </summary>
         private static  List<ScaleUIObject> scalesList = new List<ScaleUIObject>();
         XmlDataProvider Xdata = null;
@@ -43,9 +42,9 @@ namespace SeldeRio.Data.DataAccessLayer
 
         public ObservableCollectionEx<ScaleUIObject> GetData()
         {
-            // Replaces the cached list that the next-Id calculation relies on. If loading fails,
-            // GetAllScales returns null and this constructor throws.
-            scalesList = new List<ScaleUIObject>(GetAllScales());
+            // Replaces the cached list. If loading fails, GetAllScales returns null after showing
+            // the error, and the list stays empty.
+            scalesList = new List<ScaleUIObject>(GetAllScales() ?? new List<ScaleUIObject>());
             return new ObservableCollectionEx<ScaleUIObject>(scalesList);
         }
 
@@ -118,11 +117,10 @@ namespace SeldeRio.Data.DataAccessLayer
                 else
                 {
                     int nu = 0;
-                    // The next Id is the highest cached Id plus one, so cached Ids 1, 2 and 5 give
-                    // 6. The cache is not updated here, so two adds without a GetData in between
-                    // both get the same Id.
-                    if (scalesList.Count!=0) 
-                        nu = scalesList.Max(a=>a.Id);
+                    // The next Id is the highest Id in the document plus one, so Ids 1, 2 and 5
+                    // give 6.
+                    foreach (XmlNode scale in Root.ChildNodes)
+                        nu = Math.Max(nu, int.Parse(XMLDataProviderHelper.GetChild(scale, "Id").First().InnerText));
                     XmlNode newScale = Xdata.Document.CreateNode(XmlNodeType.Element, "Scale", "");
                     XmlNode id = Xdata.Document.CreateNode(XmlNodeType.Element, "Id", "");
                     XmlNode use = Xdata.Document.CreateNode(XmlNodeType.Element, "Use", "");

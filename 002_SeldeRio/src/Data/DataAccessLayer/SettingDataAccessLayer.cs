@@ -68,6 +68,8 @@ namespace SeldeRio.Data.DataAccessLayer
                 // The cast assumes the identity comes back as an Int32. Another type throws
                 // InvalidCastException.
                 int key = (int)cmd.ExecuteScalar();
+                cmd.Dispose();
+                adapter.Connection.Close();
 
                 // The new key is written to the UI object, so the next update for it finds the row
                 // by ID instead of inserting again.
@@ -102,11 +104,20 @@ namespace SeldeRio.Data.DataAccessLayer
             cmd.CommandType = CommandType.Text;
             cmd.Connection = conn;
 
-            cmd.ExecuteNonQuery();
+            try
+            {
+                cmd.ExecuteNonQuery();
+            }
+            finally
+            {
+                cmd.Dispose();
+                conn.Close();
+            }
 
-            // The new adapter takes its default connection string instead of the one set in the
-            // constructor. Because the table is not cleared, Fill merges the rows.
+            // The new adapter takes the TeraziConnectionString setting of this moment. The cached
+            // table is cleared first, so the deleted rows do not stay in it.
             adapter = new TDSTableAdapters.AYARLARTableAdapter();
+            dataset.AYARLAR.Clear();
             adapter.Fill(dataset.AYARLAR);
         }
 

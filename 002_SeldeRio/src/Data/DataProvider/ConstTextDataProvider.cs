@@ -11,8 +11,7 @@ using SeldeRio.Classes.UIObjects;
 namespace SeldeRio.Data.DataProvider
 {
     /// <summary>
-    /// The handlers below are instance methods, but GetView is static and never attaches them. As
-    /// shown, edits made through the returned view are not stored.
+    /// Edits made through GetView's view or GetData's list are stored by the handlers below.
     /// </summary>
     public class ConstTextDataProvider
     {
@@ -23,7 +22,7 @@ namespace SeldeRio.Data.DataProvider
             // created last.
             pDAL = new ConstTextDataAccessLayer();
 
-            ObservableCollection<ConstTextUIObject> oc = new ObservableCollection<ConstTextUIObject>(pDAL.GetData());
+            ObservableCollection<ConstTextUIObject> oc = new ConstTextDataProvider().GetData();
             CollectionViewSource temp = new CollectionViewSource { Source = oc };
 
             return temp.View;

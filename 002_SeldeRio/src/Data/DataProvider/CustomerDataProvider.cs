@@ -17,8 +17,8 @@ namespace SeldeRio.Data.DataProvider
             cDAL = new DataAccessLayer.CustomerDataAccessLayer();
             System.Windows.Data.CollectionViewSource cview = new System.Windows.Data.CollectionViewSource();
             // The collection is a copy of the rows at load time; later database changes are not
-            // reflected until GetView runs again.
-            cview.Source = new ObservableCollection<SeldeRio.Classes.UIObjects.CustomerUIObject>(cDAL.GetData());
+            // reflected until GetView runs again. Its changes are stored as GetData's are.
+            cview.Source = new CustomerDataProvider().GetData();
             return cview.View;
         }
 

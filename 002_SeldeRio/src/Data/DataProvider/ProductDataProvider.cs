@@ -10,13 +10,13 @@ namespace SeldeRio.Data.DataProvider
     {
         private static ProductsDataAccessLayer pDAL;
         /// <summary>
-        /// Each call builds its own data access layer and its own collection, so the returned view
-        /// is not tied to GetData's list.
+        /// Each call builds its own collection, so the returned view is not tied to an earlier
+        /// GetData list; its edits are stored as GetData's are.
         /// </summary>
         public static ICollectionView GetView()
         {
             pDAL = new ProductsDataAccessLayer();
-            ObservableCollection<ProductUIObject> oList = new ObservableCollection<ProductUIObject>(pDAL.GetData());
+            ObservableCollection<ProductUIObject> oList = new ProductDataProvider().GetData();
             CollectionViewSource cvs = new CollectionViewSource();
             cvs.Source = oList;       
             return cvs.View;
