@@ -37,10 +37,10 @@ namespace Genel
 
 
             /// <summary>
-            /// Despite the name this encodes text to IBM857 bytes. The result length comes from the
-            /// encoder, so the array sized from data.Length is replaced and never used.
+            /// Encodes text to IBM857 bytes. The result length comes from the encoder, so the array
+            /// sized from data.Length is replaced and never used.
             /// </summary>
-            public static byte[] IBM857Decode(string data)
+            public static byte[] IBM857Encode(string data)
             {
                 // One lock is shared by both conversions, so encoding and decoding calls never run
                 // at the same time.
@@ -56,17 +56,17 @@ namespace Genel
                     }
                     catch (Exception ex)
                     {
-                        // The message names ISO8859Encode even though this is the IBM857 path, and
-                        // only the inner message text survives.
+                        // Both conversions report their errors with the same "ISO8859Encode" text,
+                        // and only the inner message text survives.
                         throw new Exception("ISO8859Encode de hata: " + ex.Message);
                     }
                 }
             }
 
             /// <summary>
-            /// Decodes bytes as iso-8859-9 text, which is the opposite direction from IBM857Decode.
+            /// Decodes bytes as iso-8859-9 text, which is the opposite direction from IBM857Encode.
             /// </summary>
-            public static string ISO8859Encode(byte[] data)
+            public static string ISO8859Decode(byte[] data)
             {
                 lock (lock_object)
                 {

@@ -630,7 +630,7 @@ namespace SeldeRio.Windows
 
             ChangeMessage("Alibi verisi değerlendiriliyor.");
             BinaryReader br = new BinaryReader(new FileStream("alibi1.dat", FileMode.Open));
-            byte[] reader = new byte[78];
+            byte[] buffer = new byte[78];
             if (!IsValidAlibiFile(br))
             {
                 br.Close();
@@ -657,12 +657,12 @@ namespace SeldeRio.Windows
             {
                 // Parsing stops at the end of the data or at 19700 records. Slots that are never
                 // filled keep their default values and are stored anyway.
-                while (br.Read(reader, 0, 7) == 7 && recNo < 19700)
+                while (br.Read(buffer, 0, 7) == 7 && recNo < 19700)
                 {
 
                     string zaman;
                     long plu;
-                    Protocol.ResolveAlibiFormat1(reader, out zaman, out plu);
+                    Protocol.ResolveAlibiFormat1(buffer, out zaman, out plu);
                     aod[recNo].PluNo = plu;
                     DateTime tarih;
                     if (DateTime.TryParse(zaman, out tarih))
@@ -720,14 +720,14 @@ namespace SeldeRio.Windows
             recNo = 0;
             try
             {
-                while (br.Read(reader, 0, 14) == 14 && recNo < 19700)
+                while (br.Read(buffer, 0, 14) == 14 && recNo < 19700)
                 {
 
                     string zaman;
                     long tutar;
                     int no;
                     long agirlik;
-                    Protocol.ResolveAlibiFormat2(reader, out no, out tutar, out agirlik, out zaman);
+                    Protocol.ResolveAlibiFormat2(buffer, out no, out tutar, out agirlik, out zaman);
                     aod[recNo].Agirlik = agirlik;
                     aod[recNo].FisNo = no;
                     aod[recNo].Tutar = tutar;
@@ -775,14 +775,14 @@ namespace SeldeRio.Windows
         static void ReconstructAlibiData(BinaryWriter w, BinaryReader breader, List<AlibiDataObject> alibiler, int recordLength)
         {
             int count = 0;
-            byte[] reader = new byte[78];
+            byte[] buffer = new byte[78];
 
-            while (breader.Read(reader, 0, 78) == 78)
+            while (breader.Read(buffer, 0, 78) == 78)
             {
                 byte[] record = new byte[75];
-                Array.Copy(reader, 0, record, 0, 75);
+                Array.Copy(buffer, 0, record, 0, 75);
                 var checks = Genel.CheckSum.GetCheckSum(record);
-                if (checks != reader[75])
+                if (checks != buffer[75])
                 {
                     if (count % recordLength == 0)
                     {
@@ -827,17 +827,17 @@ namespace SeldeRio.Windows
         /// </summary>
         static bool IsValidAlibiFile(BinaryReader breader)
         {
-            byte[] reader = new byte[16];
-            breader.Read(reader, 0, 16);
-            var received = Program.FileEncoding.GetString(reader);
+            byte[] buffer = new byte[16];
+            breader.Read(buffer, 0, 16);
+            var received = Program.FileEncoding.GetString(buffer);
             if (received != "ALIBIBASLANGIC\r\n")
             {
                 return false;
             }
-            reader = new byte[10];
+            buffer = new byte[10];
             breader.BaseStream.Position = breader.BaseStream.Length - 10;
-            breader.Read(reader, 0, 10);
-            received = Program.FileEncoding.GetString(reader);
+            breader.Read(buffer, 0, 10);
+            received = Program.FileEncoding.GetString(buffer);
             if (received != "ALIBISON\r\n")
             {
                 return false;

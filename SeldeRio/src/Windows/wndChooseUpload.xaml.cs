@@ -222,7 +222,7 @@ namespace SeldeRio.Windows
         /// </summary>
         void SabitSatirYukle()
         {
-            int removedItems = 0;
+            int counter = 0;
             List<ConstTextUIObject> ConstTextsList = GlobalObjects.ConstTexts.ToList();
             if (Program.ActiveScale.Model == Genel.TeraziTipleri.SutIndikatoru)
             {
@@ -327,7 +327,7 @@ namespace SeldeRio.Windows
                     Program.SerialInterface.SendDataByRetry(data, 50, 50, "OK\r\n");
                 }
                 catch (Exception ex) { throw new Exception(ex.Message, ex); }
-                ChangeProgressValue(++removedItems, false);
+                ChangeProgressValue(++counter, false);
             }
            
             ChangeMessage("Hazır...");

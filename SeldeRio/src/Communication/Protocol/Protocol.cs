@@ -35,7 +35,7 @@ namespace SeldeRio.Communication.Protocol
             }
 
             string data = string.Format("UP.{0,-4}.{1,-3}=?", Bolum, Islem);
-            byte[] ret = Genel.CheckSum.GetDataWithCheckSum(Genel.Encodings.IBM857Decode(data));
+            byte[] ret = Genel.CheckSum.GetDataWithCheckSum(Genel.Encodings.IBM857Encode(data));
             byte[] retn = new byte[ret.Length + 2];
             Array.Copy(ret, retn, ret.Length);
             retn[ret.Length] = 0x0D;
@@ -51,7 +51,7 @@ namespace SeldeRio.Communication.Protocol
             }
 
             string data = string.Format("UP.{0,-4}.{1,-3}={2}", Bolum, Islem, Data);
-            byte[] ret = Genel.CheckSum.GetDataWithCheckSum(Genel.Encodings.IBM857Decode(data));
+            byte[] ret = Genel.CheckSum.GetDataWithCheckSum(Genel.Encodings.IBM857Encode(data));
             byte[] retn = new byte[ret.Length + 2];
             Array.Copy(ret, retn, ret.Length);
             retn[ret.Length] = 0x0D;
@@ -73,7 +73,7 @@ namespace SeldeRio.Communication.Protocol
             // Price is sent in hundredths as six digits; for example 12.5 becomes "001250". Names
             // are padded to 16 but longer ones are not cut.
             string data = string.Format("UP.VERI.ICR={0}{1,-6}{2,-6}{3,-16}", No.ToString("0000"), string.Format("{0:000000}",BirimFiyat*100), d, Adi);
-            byte[] ret = Genel.CheckSum.GetDataWithCheckSum(Genel.Encodings.IBM857Decode(data));
+            byte[] ret = Genel.CheckSum.GetDataWithCheckSum(Genel.Encodings.IBM857Encode(data));
             byte[] retn = new byte[ret.Length + 2];
             Array.Copy(ret, retn, ret.Length);
             retn[ret.Length] = 0x0D;
@@ -88,11 +88,11 @@ namespace SeldeRio.Communication.Protocol
             // with the four-digit number.
             if (SiraNo == 1)
             {
-                tem = Genel.CheckSum.GetDataWithCheckSum(Genel.Encodings.IBM857Decode("UP.VERI.ICR=?"));
+                tem = Genel.CheckSum.GetDataWithCheckSum(Genel.Encodings.IBM857Encode("UP.VERI.ICR=?"));
             }
             else
             {
-                tem = Genel.Encodings.IBM857Decode(string.Format("OK{0}", SiraNo.ToString("0000")));
+                tem = Genel.Encodings.IBM857Encode(string.Format("OK{0}", SiraNo.ToString("0000")));
             }
             byte[] retn = new byte[tem.Length + 2];
             Array.Copy(tem, retn, tem.Length);
@@ -106,7 +106,7 @@ namespace SeldeRio.Communication.Protocol
         {
             // The name is padded to 10 characters; longer names are sent whole.
             string data = string.Format("UP.{0:0000}.ADI={1,-10}", No, Adi);
-            byte[] ret = Genel.CheckSum.GetDataWithCheckSum(Genel.Encodings.IBM857Decode(data));
+            byte[] ret = Genel.CheckSum.GetDataWithCheckSum(Genel.Encodings.IBM857Encode(data));
             ret = ret.Concat(new byte[] { 0x0D, 0x0A }).ToArray();
             return ret;
         }
@@ -143,11 +143,11 @@ namespace SeldeRio.Communication.Protocol
             // Customer polling starts at 0, whereas product polling starts at 1.
             if (SiraNo == 0)
             {
-                tem = Genel.CheckSum.GetDataWithCheckSum(Genel.Encodings.IBM857Decode("UP.VERI.ICR=?"));
+                tem = Genel.CheckSum.GetDataWithCheckSum(Genel.Encodings.IBM857Encode("UP.VERI.ICR=?"));
             }
             else
             {
-                tem = Genel.Encodings.IBM857Decode(string.Format("OK{0}", SiraNo.ToString("0000")));
+                tem = Genel.Encodings.IBM857Encode(string.Format("OK{0}", SiraNo.ToString("0000")));
             }
             byte[] retn = new byte[tem.Length + 2];
             Array.Copy(tem, retn, tem.Length);
@@ -158,7 +158,7 @@ namespace SeldeRio.Communication.Protocol
 
         internal static byte[] GetConstTextQueryData(int SiraNo)
         {
-            byte[] tem = Genel.CheckSum.GetDataWithCheckSum(Genel.Encodings.IBM857Decode(string.Format("UP.SN{0}.ICR=?", SiraNo.ToString("00"))));
+            byte[] tem = Genel.CheckSum.GetDataWithCheckSum(Genel.Encodings.IBM857Encode(string.Format("UP.SN{0}.ICR=?", SiraNo.ToString("00"))));
             byte[] retn = new byte[tem.Length + 2];
             Array.Copy(tem, retn, tem.Length);
             retn[tem.Length] = 0x0D;
@@ -169,7 +169,7 @@ namespace SeldeRio.Communication.Protocol
         internal static byte[] GetSettingQueryData(string Menu)
         {
             // The menu code is padded to 3 characters and followed by a fixed run of spaces.
-            byte[] tem = Genel.CheckSum.GetDataWithCheckSum(Genel.Encodings.IBM857Decode(string.Format("SET{0,-3}?      ",Menu)));
+            byte[] tem = Genel.CheckSum.GetDataWithCheckSum(Genel.Encodings.IBM857Encode(string.Format("SET{0,-3}?      ",Menu)));
             byte[] retn = new byte[tem.Length + 2];
             Array.Copy(tem, retn, tem.Length);
             retn[tem.Length] = 0x0D;

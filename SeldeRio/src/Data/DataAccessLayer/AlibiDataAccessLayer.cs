@@ -44,8 +44,8 @@ namespace SeldeRio.Data.DataAccessLayer
         public void DeleteTable()
         {
             if (conn.State != System.Data.ConnectionState.Open) conn.Open();
-            string strCreate = "DELETE FROM ALIBI";
-            System.Data.OleDb.OleDbCommand Command = new System.Data.OleDb.OleDbCommand(strCreate);
+            string strDelete = "DELETE FROM ALIBI";
+            System.Data.OleDb.OleDbCommand Command = new System.Data.OleDb.OleDbCommand(strDelete);
             Command.CommandType = System.Data.CommandType.Text;
             Command.Connection = conn;
             Command.ExecuteNonQuery(); 

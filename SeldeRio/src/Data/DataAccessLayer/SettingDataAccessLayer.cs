@@ -26,19 +26,19 @@ namespace SeldeRio.Data.DataAccessLayer
         {
             adapter.Fill(dataset.AYARLAR);
 
-            ObservableCollectionEx<SettingUIObject> hmp = new ObservableCollectionEx<SettingUIObject>();
+            ObservableCollectionEx<SettingUIObject> list = new ObservableCollectionEx<SettingUIObject>();
             foreach (TDS.AYARLARRow row in dataset.AYARLAR.Rows)
             {
                 SettingDataObject p = DataObjectFromRow(row);
-                hmp.Add(new SettingUIObject(p));
+                list.Add(new SettingUIObject(p));
             }
                         
-            return hmp;
+            return list;
         }
 
         public bool UpdateData(SettingUIObject p)
         {
-            SettingDataObject pRow = p.GetDataObject();
+            SettingDataObject o = p.GetDataObject();
 
             // Fills the table only when it is empty, so FindByID can match rows already in the
             // database.
@@ -47,7 +47,7 @@ namespace SeldeRio.Data.DataAccessLayer
                 adapter.Fill(dataset.AYARLAR);
             }
 
-            TDS.AYARLARRow row = dataset.AYARLAR.FindByID(pRow.Id);
+            TDS.AYARLARRow row = dataset.AYARLAR.FindByID(o.Id);
 
             if (row == null)
             {
@@ -59,8 +59,8 @@ namespace SeldeRio.Data.DataAccessLayer
                 }
                 
                 row = dataset.AYARLAR.NewAYARLARRow();
-                row.MENU = pRow.Menu;
-                row.DEGER = pRow.Deger;
+                row.MENU = o.Menu;
+                row.DEGER = o.Deger;
                 dataset.AYARLAR.AddAYARLARRow(row);
                 adapter.Update(dataset);
 
@@ -77,7 +77,7 @@ namespace SeldeRio.Data.DataAccessLayer
             }
             else
             {
-                DataRowFromObject(row, pRow);
+                DataRowFromObject(row, o);
                 adapter.Update(dataset);
             }
 
@@ -124,21 +124,21 @@ namespace SeldeRio.Data.DataAccessLayer
         #region Private Methods
         private SettingDataObject DataObjectFromRow(TDS.AYARLARRow row)
         {
-            SettingDataObject pRow = new SettingDataObject();
-            pRow.Id = row.ID;
+            SettingDataObject o = new SettingDataObject();
+            o.Id = row.ID;
 
             // Null columns leave the object's defaults in place, since reading a null typed column
             // throws.
             if (!row.IsDEGERNull())
             {
-                pRow.Deger = row.DEGER;
+                o.Deger = row.DEGER;
             }
             if (!row.IsMENUNull())
             {
-                pRow.Menu = row.MENU;
+                o.Menu = row.MENU;
             }
 
-            return pRow;
+            return o;
         }
 
         private void DataRowFromObject(TDS.AYARLARRow row, SettingDataObject o)
