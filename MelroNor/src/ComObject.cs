@@ -32,8 +32,8 @@ namespace MelroNor
             /// </summary>
             RXOver = 1, //SerialError.RXOver: Vt dolu hala karakter alındı..
             Overrun = 2,//SerialError.Overrun: Vt den deger okunmadan yeni deger yukleme islemi gerceklesti
-            RXParity = (int)4,//SerialError.RXParity: RX parity hatası
-            Frame = (int)8, //SerialError.Frame: erisilemeyen karaltar mevcut,
+            RXParity = 4,//SerialError.RXParity: RX parity hatası
+            Frame = 8, //SerialError.Frame: erisilemeyen karaltar mevcut,
             TXFull = 256,//Tampon dolu hala byte ekleniyor 
 
             /// <summary>
@@ -260,7 +260,7 @@ namespace MelroNor
                         byte[] mydata = DefaultEncoding.GetBytes(xdata);
                         try
                         {
-                            sdata.Write(mydata, 0, mydata.Length); ;
+                            sdata.Write(mydata, 0, mydata.Length);
                         }
                         catch (Exception Exc)
                         {
@@ -270,7 +270,7 @@ namespace MelroNor
                         // buffer can briefly hold that plus one chunk.
                         if (stempdata.Length > MAKSIMUMUZUNLUK)
                         {
-                            stempdata.Remove(0, stempdata.Length - MAKSIMUMUZUNLUK); ;
+                            stempdata.Remove(0, stempdata.Length - MAKSIMUMUZUNLUK);
                         }
                         stempdata.Append(xdata);
                     }
@@ -290,8 +290,7 @@ namespace MelroNor
             }
             catch (Exception Exc)
             {
-                System.String[] errparams = new string[] { };
-                Genel.ZenreTec.ExceptionHandler(Exc, errparams);
+                Genel.ZenreTec.ExceptionHandler(Exc, new string[0]);
             }
         }
         #endregion

@@ -37,8 +37,7 @@ namespace Genel
 
 
             /// <summary>
-            /// Encodes text to IBM857 bytes. The result length comes from the encoder, so the array
-            /// sized from data.Length is replaced and never used.
+            /// Encodes text to IBM857 bytes.
             /// </summary>
             public static byte[] IBM857Encode(string data)
             {
@@ -48,11 +47,7 @@ namespace Genel
                 {
                     try
                     {
-                        byte[] bytes = new byte[data.Length];
-
-                        bytes = Encoding.GetEncoding(IBM857).GetBytes(data);
-
-                        return bytes;
+                        return Encoding.GetEncoding(IBM857).GetBytes(data);
                     }
                     catch (Exception ex)
                     {
@@ -72,8 +67,7 @@ namespace Genel
                 {
                     try
                     {
-                        string str = Encoding.GetEncoding(iso_8859_9).GetString(data);
-                        return str;
+                        return Encoding.GetEncoding(iso_8859_9).GetString(data);
                     }
                     catch (Exception ex)
                     {
@@ -95,7 +89,7 @@ namespace Genel
                 int topla = 0;
                 foreach (byte item in veri)
                 {
-                    topla =topla+ (int)item;
+                    topla =topla+ item;
                 }
 
                 return (byte)(256 - (byte)topla);
@@ -150,18 +144,14 @@ namespace Genel
             {
                 Assembly assembly = Assembly.GetExecutingAssembly();
                 ResourceManager resource = new ResourceManager(assembly.GetName().Name + ".Properties.Resources", assembly);
-                Image image = (Image)resource.GetObject(KaynakAdi);
-
-                return image;
+                return (Image)resource.GetObject(KaynakAdi);
             }
 
             internal static byte[] DosyaAl(string KaynakAdi)
             {
                 Assembly assembly = Assembly.GetExecutingAssembly();
                 ResourceManager resource = new ResourceManager(assembly.GetName().Name + ".Properties.Resources", assembly);
-                byte[] file = (byte[])resource.GetObject(KaynakAdi);
-
-                return file;
+                return (byte[])resource.GetObject(KaynakAdi);
             }
 
             /// <summary>
@@ -172,9 +162,7 @@ namespace Genel
             {
                 Assembly assembly = Assembly.GetExecutingAssembly();
                 ResourceManager resource = new ResourceManager(assembly.GetName().Name + ".Properties.Resources", assembly);
-                string message = resource.GetString(KaynakAdi, Thread.CurrentThread.CurrentUICulture);
-
-                return message;
+                return resource.GetString(KaynakAdi, Thread.CurrentThread.CurrentUICulture);
             }
         }
 }

@@ -23,7 +23,6 @@ using System.ServiceModel;
 
 using SeldeRio.Properties;
 using Genel;
-using System.Text;
 
 namespace SeldeRio
 {
@@ -63,7 +62,7 @@ namespace SeldeRio
                 // paired.
                 Program.ScaleChanged += scalechangedhandler;
               
-                XmlDataProvider xml = (XmlDataProvider)FindResource("Scales"); ;
+                XmlDataProvider xml = (XmlDataProvider)FindResource("Scales");
                 // Serial traffic and files use the same code page.
                 Program.SerialEncoding = System.Text.Encoding.GetEncoding(Encodings.IBM857);
                 Program.FileEncoding = System.Text.Encoding.GetEncoding(Encodings.IBM857);

@@ -93,7 +93,7 @@ namespace SeldeRio
         {
             get
             {
-                if (_serialInterface == null) _serialInterface = new SerialInterface(MySettings.ComPort, 9600,SerialEncoding);
+                if (_serialInterface == null) _serialInterface = new SerialInterface(MySettings.ComPort, (int)SerialBaudRate.S9600,SerialEncoding);
                 return _serialInterface;
             }
         }

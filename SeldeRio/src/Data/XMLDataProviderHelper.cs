@@ -12,10 +12,8 @@ namespace SeldeRio.Data
         /// </summary>
         internal static IEnumerable<XmlNode> GetChild(XmlNode parent, string ChildName)
         {
-            var children = parent.ChildNodes.Cast<XmlNode>()
-                                 .Where(xn => xn.Name == ChildName);
-            return children;
-            
+            return parent.ChildNodes.Cast<XmlNode>()
+                         .Where(xn => xn.Name == ChildName);
         }
     }
 }

@@ -165,7 +165,7 @@ namespace SeldeRio.Windows
         void UrunleriYukle()
         {            
             var yuklenecekler = 
-                                GlobalObjects.Products.Cast<ProductUIObject>().Where(p => p.Yukle == true);
+                                GlobalObjects.Products.Where(p => p.Yukle == true);
             int itemcount = yuklenecekler.Count();
 
             ChangeProgressValue(0, false);

@@ -208,7 +208,7 @@ namespace SeldeRio.Communication.Protocol
             Array.Copy(Alibi, 8, zTime2, 0, 2);
             Array.Copy(Alibi, 10, fisNo, 0, 3);
 
-            FisNo = (int)(LittleEndianNumber(fisNo));
+            FisNo = (int)LittleEndianNumber(fisNo);
             Tutar = LittleEndianNumber(littleEndianTutar);
             Agirlik = LittleEndianNumber(littleEndianAgirlik);
             var tstring = LittleEndianNumber(zTime2).ToString("0000");
@@ -254,7 +254,6 @@ namespace SeldeRio.Communication.Protocol
             {
                 return false;
             }
-            string res1 = sdata.Substring(0, 12);
             metin = sdata.Substring(12, 32);
             return true;
         }
@@ -272,7 +271,6 @@ namespace SeldeRio.Communication.Protocol
             {
                 return false;
             }
-            string res1 = sdata.Substring(0, 7);
             deger = sdata.Substring(7, 6);
             return true;
         }

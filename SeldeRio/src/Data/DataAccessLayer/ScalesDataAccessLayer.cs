@@ -166,7 +166,7 @@ namespace SeldeRio.Data.DataAccessLayer
                 var kodnode = XMLDataProviderHelper.GetChild(item, "Id");
                 // Compares the text exactly, so "05" or padded text never matches 5.
                 if (kodnode.First().InnerText == id.ToString())
-                    return item as XmlNode;
+                    return item;
             }
             return null;
         }

@@ -23,9 +23,7 @@ namespace SeldeRio.Data.DataProvider
             pDAL = new ConstTextDataAccessLayer();
 
             ObservableCollection<ConstTextUIObject> oc = new ConstTextDataProvider().GetData();
-            CollectionViewSource temp = new CollectionViewSource { Source = oc };
-
-            return temp.View;
+            return new CollectionViewSource { Source = oc }.View;
         }
 
         /// <summary>

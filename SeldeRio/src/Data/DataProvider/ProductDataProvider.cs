@@ -31,8 +31,7 @@ namespace SeldeRio.Data.DataProvider
             // pDAL is static, so the last GetView or GetData call decides which layer handles
             // every later update.
             pDAL = new ProductsDataAccessLayer();
-            ObservableCollection<ProductUIObject> oList = new ObservableCollection<ProductUIObject>();
-            oList = new ObservableCollection<ProductUIObject>(pDAL.GetData());
+            ObservableCollection<ProductUIObject> oList = new ObservableCollection<ProductUIObject>(pDAL.GetData());
             foreach (ProductUIObject item in oList)
 			{
 			    item.ItemEndEdit += new ProductUIObject.ItemEndEditEventHandler(ItemEndEdit);
