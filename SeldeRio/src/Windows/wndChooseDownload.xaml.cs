@@ -537,7 +537,7 @@ namespace SeldeRio.Windows
                         {
                             retryCount++;
                             // The menu code is the two numbers joined and right-aligned to width
-                            // 3. For example, 1 and 3 give "  13", and 12 and 8 give "128".
+                            // 3. For example, 1 and 3 give " 13", and 12 and 8 give "128".
                             var dataToSend = Protocol.GetSettingQueryData(string.Format("{0,3}", ust.ToString() + alt.ToString()));
 
                             try
@@ -800,9 +800,8 @@ namespace SeldeRio.Windows
                     }
                     else
                     {
-                        // For example, with len 7 and count 3, the range covers records 28 to 28,
-                        // since (3*64)/7+1 = 28 and (4*64)/7+1 = 37... integer division gives 28
-                        // and 37, so records 28 to 37 are marked.
+                        // For example, with len 7 and count 3, integer division gives
+                        // (3*64)/7+1 = 28 and (4*64)/7+1 = 37, so records 28 to 37 are marked.
                         var start = ((count * 64) / recordLength) + 1;
                         var stop = (((count + 1) * 64) / recordLength) + 1;
                         for (int alibi = start; alibi <= stop; alibi++)
