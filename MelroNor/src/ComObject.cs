@@ -305,10 +305,11 @@ namespace MelroNor
                 return;
             }
             string strtempdata;
+            // The match and ExitLoop are set under the lock that ResetObject clears the buffers in,
+            // so a reply found before a reset cannot end the next wait.
             lock (tamponKilidi)
             {
                 strtempdata = stempdata.ToString();
-            }
             // With a length set, the reply counts only when that many characters follow the start
             // of the match. Example: "AB" found at index 3 with veriUzunlugu 5 needs at least 8
             // characters in the buffer.
@@ -320,6 +321,7 @@ namespace MelroNor
                 }
                 ExitLoop = true;
                 vZamanAsimiIptal = true;
+            }
             }
         }
         private void onErrorReceived(object sender, System.EventArgs e)
@@ -446,8 +448,8 @@ namespace MelroNor
             {
                 sdata = new MemoryStream();
                 stempdata = new StringBuilder();
+                this.ExitLoop = false;
             }
-            this.ExitLoop = false;
             this.IlkVeriGeldi = false;
             this.hataKodu = 0;
             // Held until ResetTimer restarts the timers, so a data time-out tick left over from

@@ -214,8 +214,10 @@ namespace SeldeRio.Tests
         public void DataArrivingWhileTheBufferIsReadIsKept()
         {
             string chunk = "0123456789";
-            using (ComObject com = Device(s => { for (int i = 0; i < 300; i++) Send(s, chunk, 1); }))
+            // The device sends once the line is open: the constructor throws away what came before.
+            using (ComObject com = Device(s => { s.ReadByte(); for (int i = 0; i < 300; i++) Send(s, chunk, 1); }))
             {
+                com.SendData((byte)0x3F);
                 StringBuilder read = new StringBuilder();
                 DateTime end = DateTime.Now.AddSeconds(5);
                 while (read.Length < 300 * chunk.Length && DateTime.Now < end)
